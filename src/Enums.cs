@@ -14,7 +14,11 @@ public enum PlayerState
     pickhit,
     pickcharge,
     stun,
-    faceplant
+    faceplant,
+    liftingAnim,
+    pickingAnim,
+    equipped,
+    unequipped
 }
 
 public enum SettingsProperty
