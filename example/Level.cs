@@ -17,12 +17,12 @@ public static class Level
         Block("Wall", -9, -8, -4.5f, 0, Scenes.LayerWall);
         Block("Mud wall", -9, -8, 0, 13.5f, Constants.LAYER_PLATFORM_MUD);
         Block("Right wall", 8, 9, -4.5f, 13.5f, Scenes.LayerWall);
-        Block("Ledge 1", -5, -2, -1.5f, -1, Scenes.LayerGround);
-        Block("Ledge 2", 1, 4, 1.5f, 2, Scenes.LayerGround);
-        Block("Ledge 3", -4, -1, 4.5f, 5, Scenes.LayerGround);
-        Block("Ceiling", -9, 9, 13.5f, 14, Scenes.LayerGround);
+        Block("Ledge 1", -6, -3, -2, -1.5f, Scenes.LayerGround);
+        Block("Ledge 2", -1, 2, 0.5f, 1, Scenes.LayerGround);
+        Block("Ledge 3", -6, -3, 3, 3.5f, Scenes.LayerGround);
+        Block("Ledge 4", -1, 2, 5.5f, 6, Scenes.LayerGround);
 
-        GameObject flower = Block("Flower", 5, 6, 0, 0.5f, Scenes.LayerGround);
+        GameObject flower = Block("Flower", 4, 5, -1, -0.5f, Scenes.LayerGround);
         flower.AddComponent<SpriteRenderer>();
         FlowerBlock flowerBlock = flower.AddComponent<FlowerBlock>();
         Scenes.Set(flowerBlock, "anim_flower", Scenes.Anim("flower", 3, 1));

@@ -45,8 +45,6 @@ public class FlowerBlock : ScriptableTile
 
         if (f_animTime >= frameLife)
         {
-            // Frame 0 does not go through CollisionStatus when the loop wraps around, so a
-            // collision index of 0 only works at start-up.
             if (i_animFrame == activeFrames.Count - 1)
             {
                 i_animFrame = 0;
@@ -54,8 +52,8 @@ public class FlowerBlock : ScriptableTile
             else
             {
                 i_animFrame++;
-                CollisionStatus(i_animFrame);
             }
+            CollisionStatus(i_animFrame);
 
             spriteRenderer.sprite = activeFrames[i_animFrame].frameSprite;
             // Carrying the extra time forward keeps the timing steady; for example, 0.12 s over a

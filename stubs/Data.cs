@@ -43,7 +43,7 @@ namespace UnityEngine
     /// </summary>
     public static class JsonUtility
     {
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldResolver() };
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldResolver(), ObjectCreationHandling = ObjectCreationHandling.Replace };
 
         public static string ToJson(object obj)
         {
