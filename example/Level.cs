@@ -43,8 +43,16 @@ public static class Level
         CameraController cameraController = camera.AddComponent<CameraController>();
         cameraController.titleText = Scenes.Obj("Title", 0, 3).AddComponent<TextMeshProUGUI>();
         cameraController.titleText.transform.localScale = new Vector3(0, 0, 1);
-        cameraController.levels.Add(new SerializableLevel { name = "Foothills", startHeight = 0, endHeight = 0, music = Scenes.Sound("foothills theme", 60, null, true) });
-        cameraController.levels.Add(new SerializableLevel { name = "Cliffs", startHeight = 1, endHeight = 2, music = Scenes.Sound("cliffs theme", 60, null, true) });
+        cameraController.levels.Add(new SerializableLevel { name = "Foothills", startHeight = 0, endHeight = 0, music = Music("foothills theme") });
+        cameraController.levels.Add(new SerializableLevel { name = "Cliffs", startHeight = 1, endHeight = 2, music = Music("cliffs theme") });
+    }
+
+    // A level's music loops and starts silent, so a crossfade brings it in.
+    static AudioSource Music(string name)
+    {
+        AudioSource music = Scenes.Sound(name, 60, null, true);
+        music.volume = 0;
+        return music;
     }
 
     static void BuildNpc()
