@@ -35,12 +35,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A collider is the box of its size around its offset, scaled by its object's scale.
+    /// A collider is the box of its size around its object's position, scaled by its object's scale.
     /// </summary>
     public class Collider2D : Component
     {
         public bool isTrigger;
-        public Vector2 offset;
         public Vector2 size = new Vector2(1, 1);
 
         internal Rigidbody2D body { get { return GetComponent<Rigidbody2D>(); } }
@@ -53,11 +52,7 @@ namespace UnityEngine
 
         Vector2 center
         {
-            get
-            {
-                Vector3 scale = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * scale.x, offset.y * scale.y);
-            }
+            get { return transform.position; }
         }
 
         Vector2 extents
