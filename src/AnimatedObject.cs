@@ -56,7 +56,7 @@ public class AnimatedObject : MonoBehaviour
             return;
         var frames = activeAnimation.frames;
 
-        f_animTime += Time.deltaTime;
+        f_animTime += Time.deltaTime * activeAnimation.speed;
         // At most one frame advances per update. Any time past frameLife is dropped when the timer
         // goes back to zero.
         if (f_animTime > frames[i_animFrame].frameLife)

@@ -33,6 +33,7 @@ public class CameraController : MonoBehaviour
     SerializableLevel lastShownLevel;
     [SerializeField]
     AudioSource activeSong;
+    AudioSource fadingSong;
     Coroutine musicCoroutine;
 
 #region Events
@@ -161,11 +162,18 @@ public class CameraController : MonoBehaviour
                 {
                     if (activeSong != L.music)
                     {
-                        // A stopped crossfade leaves its songs at their current volume. The new
-                        // fade starts from activeSong, which the stopped fade had already set to
-                        // its target song.
+                        // A stopped crossfade cuts the song it was fading out, unless it is the
+                        // new target. The new fade starts from activeSong, which the stopped fade
+                        // had already set to its target song.
                         if (musicCoroutine != null)
+                        {
                             StopCoroutine(musicCoroutine);
+                            if (fadingSong != null && fadingSong != L.music)
+                            {
+                                fadingSong.volume = 0;
+                                fadingSong.Stop();
+                            }
+                        }
                         musicCoroutine = StartCoroutine(MusicChange(activeSong, L.music));
                     }
                 }
@@ -232,6 +240,7 @@ public class CameraController : MonoBehaviour
     public IEnumerator MusicChange(AudioSource currentSong, AudioSource newSong)
     {
         activeSong = newSong;
+        fadingSong = currentSong;
         float timer = 0;
         //fade current to 0
         if (currentSong != null && currentSong.isPlaying)

@@ -159,7 +159,7 @@ public class CharacterController2D : MonoBehaviour
             {
                 m_InVoid = true;
 
-                m_Rigidbody2D.gravityScale = m_VoidGravity;
+                m_Rigidbody2D.gravityScale = m_PickStuck ? 0f : m_VoidGravity;
                 m_terminalJumpVelocity = m_VoidTerminalJumpVelocity;
                 m_terminalFallVelocity = m_VoidTerminalFallVelocity;
             }
@@ -169,9 +169,8 @@ public class CharacterController2D : MonoBehaviour
         {
             m_InVoid = false;
 
-            // Leaving the void restores normal gravity even while gripping a wall, where gravity
-            // is otherwise zero.
-            m_Rigidbody2D.gravityScale = gravityScale;
+            // Leaving the void restores normal gravity; a gripping player keeps zero until release.
+            m_Rigidbody2D.gravityScale = m_PickStuck ? 0f : gravityScale;
             m_terminalJumpVelocity = m_NormalTerminalJumpVelocity;
             m_terminalFallVelocity = m_NormalTerminalFallVelocity;
         }

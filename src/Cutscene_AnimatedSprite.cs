@@ -42,7 +42,7 @@ public class Cutscene_AnimatedSprite : Cutscene_Sequence
         var frames = objAnim.frames;
 
         // Advances by real frame time, not by the cutscene time passed in.
-        f_animTime += Time.deltaTime;
+        f_animTime += Time.deltaTime * objAnim.speed;
         if (f_animTime > frames[i_animFrame].frameLife)
         {
             //You're done with this frame.

@@ -39,7 +39,7 @@ public class FlowerBlock : ScriptableTile
     {
         List<AnimFrame> activeFrames = activeAnimation.frames;
 
-        f_animTime += Time.deltaTime;
+        f_animTime += Time.deltaTime * activeAnimation.speed;
 
         float frameLife = activeFrames[i_animFrame].frameLife;
 

@@ -77,7 +77,7 @@ public class NPCController : MonoBehaviour
     {
         List<AnimFrame> frames = activeAnimation.frames;
 
-        f_animTime += Time.deltaTime;
+        f_animTime += Time.deltaTime * activeAnimation.speed;
 
         // Looping timer: after the last frame it returns to frame 0, and leftover time is dropped
         // rather than carried over.
@@ -104,9 +104,9 @@ public class NPCController : MonoBehaviour
         //definitive answer based on initial meeting and total messages
         if (textOptions.Count == 1 || (textOptions.Count > 0 && b_firstMeeting))
         {
-            // The first meeting always shows i_firstTalkMessage, which must be a valid index in
-            // textOptions.
-            return textOptions[i_firstTalkMessage];
+            // The first meeting shows i_firstTalkMessage, which must be a valid index in
+            // textOptions; a single text left in the pool is shown as it is.
+            return textOptions.Count == 1 ? textOptions[0] : textOptions[i_firstTalkMessage];
         }
 
         //semi-random/probalility based message otherwise
@@ -220,8 +220,12 @@ public class NPCController : MonoBehaviour
                 textOptions.Add(previousText);
             }
 
-            previousText = message;
-            textOptions.Remove(previousText);
+            // A single text stays in the pool, so the NPC can say it again.
+            if (textOptions.Count > 1)
+            {
+                previousText = message;
+                textOptions.Remove(previousText);
+            }
 
             //remove message
             npcText.text = "";

@@ -555,7 +555,7 @@ public class Player : MonoBehaviour
     {
         List<AnimFrame> activeFrames = activeAnimation.frames;
 
-        f_animTime += Time.deltaTime;
+        f_animTime += Time.deltaTime * activeAnimation.speed;
 
         if(f_animTime > activeFrames[i_animFrame].frameLife)
         {
@@ -578,7 +578,10 @@ public class Player : MonoBehaviour
     /// </summary>
     public void OnLoadGame(SaveFile saveFile)
     {
+        // A saved faceplant was counted when it happened, so restoring it adds no fall.
+        int falls = saveFile.falls;
         ChangeState(saveFile.playerState);
+        saveFile.falls = falls;
         characterController.OnLoadGame(saveFile);
     }
     #endregion

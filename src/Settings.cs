@@ -153,6 +153,8 @@ public class Settings : MonoBehaviour
     {
         if (settingsFile == null)
             return;
+        // The dead zones come first, so every save below already writes them.
+        v_controllerDeadZones = settingsFile.cdz.toVector2();
         BGMEnabled(settingsFile.bgmE);
         SFXEnabled(settingsFile.sfxE);
         ChangeBGMVolume(settingsFile.bgmV);
@@ -161,7 +163,6 @@ public class Settings : MonoBehaviour
         ChangeStretch(settingsFile.stch);
         // stretchFill is set directly because ChangeStretch only stores the flag.
         Camera.main.gameObject.GetComponent<PixelPerfectCamera>().stretchFill = settingsFile.stch;
-        v_controllerDeadZones = settingsFile.cdz.toVector2();
     }
 
     //NEW GAME

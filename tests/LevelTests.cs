@@ -40,6 +40,14 @@ public class LevelTests
             Assert.True(Music("cliffs theme").isPlaying);
             game.Play("100");
             Assert.Equal(1, Music("cliffs theme").volume);
+
+            // Leaving mid-fade for a third level cuts the song that was fading out.
+            camera.levels.Add(new SerializableLevel { name = "Peak", startHeight = 3, endHeight = 3, music = Scenes.Sound("peak theme", 60, null, true) });
+            Game.Player.transform.position = new Vector3(0.5f, -3.5f);
+            game.Play("25");
+            Game.Player.transform.position = new Vector3(0.5f, 28);
+            game.Play("");
+            Assert.False(Music("cliffs theme").isPlaying);
         }
     }
 
@@ -95,6 +103,26 @@ public class LevelTests
             game.Play("Cancel", "Down", "", "Jump");
             Engine.Start(2);
             Assert.False(Game.Find("Old Man").GetComponent<NPCController>().b_firstMeeting);
+        }
+    }
+
+    [Fact]
+    public void NpcWithOneOrTwoTextsKeepsTalking()
+    {
+        // A single text is said again; of two, met first with the second, the first follows.
+        foreach (int count in new[] { 1, 2 })
+        {
+            using (var game = new Game(2))
+            {
+                var npc = Game.Find("Old Man").GetComponent<NPCController>();
+                var options = Game.Field<List<NPCText>>(npc, "textOptions");
+                options.RemoveRange(count, options.Count - count);
+                Scenes.Set(npc, "i_firstTalkMessage", count - 1);
+                var texts = options.Select(t => t.text).ToList();
+                var shown = Messages(game, Game.Find("Old Man text").GetComponent<TextMeshProUGUI>(), texts, 4000);
+                Assert.Equal(texts[count - 1], shown[0]);
+                Assert.Equal(texts[0], shown[1]);
+            }
         }
     }
 

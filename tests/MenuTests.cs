@@ -96,6 +96,13 @@ public class MenuTests
             Assert.Equal("box_off", Game.Sprite("Music box"));
             Assert.True(Settings.instance.sfxMixer.GetFloat("volume", out effects));
             Assert.Equal(-16, effects, 3);
+
+            // Loading the settings where no option writes them again keeps the stored dead zones.
+            var stored = new SettingsFile { bgmV = 1, sfxV = 1, cdz = new SerializableVector2(new Vector2(0.5f, 0.4f)) };
+            File.WriteAllText(game.folder + "/settings.txt", Helper.EncryptDecrypt(JsonUtility.ToJson(stored)));
+            Engine.Start(1);
+            Engine.Start(0);
+            Assert.Equal(new Vector2(0.5f, 0.4f), Settings.instance.v_controllerDeadZones);
         }
     }
 
