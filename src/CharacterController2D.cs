@@ -192,16 +192,16 @@ public class CharacterController2D : MonoBehaviour
             GameObject cObject = colliders[i].gameObject;
 
             //check lava and ground 
-            if(cObject.layer == 17)
+            if(cObject.layer == Constants.LAYER_PLATFORM_LAVA)
             {
-                // Layer 17 counts as lava and never as ground.
+                // Lava never counts as ground.
                 lava = true;
             }
             else if (cObject != gameObject)
             {
                 ground = true;
 
-                if (cObject.layer == 13 || cObject.layer == 14)
+                if (cObject.layer == Constants.LAYER_PLATFORM_PINK || cObject.layer == Constants.LAYER_PLATFORM_PINK_NONPICK)
                 {
                     // Pink state follows whichever ground collider is checked last in the array.
                     UpdateTouchingPink(true);
@@ -211,7 +211,7 @@ public class CharacterController2D : MonoBehaviour
                     UpdateTouchingPink(false);
                 }
 
-                if (cObject.layer == 15 || cObject.layer == 16)
+                if (cObject.layer == Constants.LAYER_PLATFORM_ICE || cObject.layer == Constants.LAYER_PLATFORM_ICE_NONPICK)
                 {
                     m_TouchingIce = true;
                 }
@@ -293,7 +293,7 @@ public class CharacterController2D : MonoBehaviour
                     if(cObject != gameObject)
                     {
                         //check for lava and foreground
-                        if(cObject.layer == 17)
+                        if(cObject.layer == Constants.LAYER_PLATFORM_LAVA)
                         {
                             lavaStun = true;
                         }
@@ -521,11 +521,11 @@ public class CharacterController2D : MonoBehaviour
                         //slide if mud
                         switch (cObject.layer)
                         {
-                            // Layer 12 drags a gripping player down; layer 13 counts as pink.
-                            case 12:
+                            // Mud drags a gripping player down; pink sets the pink flag.
+                            case Constants.LAYER_PLATFORM_MUD:
                                 m_Rigidbody2D.AddForce(new Vector2(0, m_MudSlideForce));
                                 break;
-                            case 13:
+                            case Constants.LAYER_PLATFORM_PINK:
                                 UpdateTouchingPink(true);
                                 break;
                             default: 

@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public static class Constants
 {
-    //Layer masks
+    //Layer numbers
     public const int LAYER_PLATFORM_MUD = 12;
 
     public const int LAYER_PLATFORM_PINK = 13;
 
-    public const int LAYER_PLATFORM_PICK_NONPICK = 14;
+    public const int LAYER_PLATFORM_PINK_NONPICK = 14;
 
     public const int LAYER_PLATFORM_ICE = 15;
 
