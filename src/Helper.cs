@@ -36,7 +36,7 @@ public static class Helper
     public static void DeadZoneCheck(ref float value, float deadzone)
     {
         if (Mathf.Abs(value) > deadzone)
-            value = 1*Mathf.Sign(value);
+            value = Mathf.Sign(value);
         else
             value = 0;
     }
@@ -86,12 +86,10 @@ public static class Helper
         for (int i = 0; i < textToEncrypt.Length; i++)
         {
             char c = inSb[i];
-            int key1 = (int)(117);
-            int key2 = 420;
             if (i % 2 == 0)
-                c = (char)(c ^ key1);
+                c = (char)(c ^ Constants.ENCRYPT_KEY_1);
             else
-                c = (char)(c ^ key2);
+                c = (char)(c ^ Constants.ENCRYPT_KEY_2);
             outSb.Append(c);
         }
         return outSb.ToString();

@@ -8,7 +8,7 @@ public class MainMenu : Menu
     //remove the menu option for continue
     public void Awake()
     {
-        if (!Helper.FileExists(Application.dataPath + "/save.txt"))
+        if (!Helper.FileExists(Application.dataPath + Constants.FILE_SAVE))
         {
             // The continue option is assumed to be the first entry of the first column; with no
             // save file it is removed before Start builds the active menu.
@@ -26,7 +26,7 @@ public class MainMenu : Menu
     public void NewGameCheck(int scene)
     {
         // Loads the scene only when no save exists; otherwise the call does nothing.
-        if (!Helper.FileExists(Application.dataPath + "/save.txt"))
+        if (!Helper.FileExists(Application.dataPath + Constants.FILE_SAVE))
         {
             Helper.LoadScene(scene);
         }

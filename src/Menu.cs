@@ -61,7 +61,7 @@ public class Menu : MonoBehaviour
                 else if (i_menuIndex_y < 0)
                     i_menuIndex_y = lcount - 1;
                 f_menuCooldown = 0.5f;
-                HighlightSelectable((column).GetSelectable(ref i_menuIndex_y));
+                HighlightSelectable(column.GetSelectable(ref i_menuIndex_y));
             }
 
             if (waitFrame)

@@ -250,7 +250,7 @@ public class Player : MonoBehaviour
 
         if(Mathf.Abs(horizontalMove) > Settings.instance.v_controllerDeadZones.x)
         {
-            horizontalMove = Mathf.Sign(horizontalMove) * 1;
+            horizontalMove = Mathf.Sign(horizontalMove);
         }
         else
         {

@@ -60,7 +60,7 @@ public class Settings : MonoBehaviour
             quitEvent = new UnityEvent();
 
         // Settings are only read here. LoadSettings applies them later.
-        string filePath = Application.dataPath + "/settings.txt";
+        string filePath = Application.dataPath + Constants.FILE_SETTINGS;
         if (File.Exists(filePath))
         {
             string fileContent = Helper.GetFileContents(filePath);
@@ -74,7 +74,7 @@ public class Settings : MonoBehaviour
         sceneStartEvent.Invoke();
 
         gamePaused = false;
-        string filePath = Application.dataPath + "/save.txt";
+        string filePath = Application.dataPath + Constants.FILE_SAVE;
         // An existing save is loaded. Otherwise a game scene starts a new save at the player's
         // position. Outside a game scene with no save file, saveFile stays null.
         if (Helper.FileExists(filePath))
@@ -168,7 +168,7 @@ public class Settings : MonoBehaviour
     //NEW GAME
     public void NewGame()
     {
-        string filePath = Application.dataPath + "/save.txt";
+        string filePath = Application.dataPath + Constants.FILE_SAVE;
         Helper.DeleteFile(filePath);
     }
 
@@ -176,7 +176,7 @@ public class Settings : MonoBehaviour
 
     public void SaveGame()
     {
-        string filePath = Application.dataPath + "/save.txt";
+        string filePath = Application.dataPath + Constants.FILE_SAVE;
         //Convert SaveFile into JSON
         string json = JsonUtility.ToJson(saveFile);
         json = Helper.EncryptDecrypt(json);
@@ -207,7 +207,7 @@ public class Settings : MonoBehaviour
         settingsFile.stch = b_stretch;
         settingsFile.cdz = new SerializableVector2(v_controllerDeadZones);
         //jsonize the file and store it in config
-        string filePath = Application.dataPath + "/settings.txt";
+        string filePath = Application.dataPath + Constants.FILE_SETTINGS;
         string json = JsonUtility.ToJson(settingsFile);
         json = Helper.EncryptDecrypt(json);
         if (File.Exists(filePath))
@@ -232,7 +232,7 @@ public class Settings : MonoBehaviour
             // The curve maps the stored 0..1 volume to the mixer's "volume" value. While disabled,
             // the volume is only stored and the mixer stays at -80.
             float newVolume = c_bgmVolumeCurve.Evaluate(f_bgmVolume);
-            bgmMixer.SetFloat("volume", newVolume);
+            bgmMixer.SetFloat(Constants.PARAMETER_AUDIO_VOLUME, newVolume);
         }
 
             SaveSettings();
@@ -244,7 +244,7 @@ public class Settings : MonoBehaviour
         if (b_sfxEnabled)
         {
             float newVolume = c_sfxVolumeCurve.Evaluate(f_sfxVolume);
-            sfxMixer.SetFloat("volume", newVolume);
+            sfxMixer.SetFloat(Constants.PARAMETER_AUDIO_VOLUME, newVolume);
         }
             SaveSettings();
     }
@@ -260,7 +260,7 @@ public class Settings : MonoBehaviour
         if (b_bgmEnabled)
             ChangeBGMVolume(f_bgmVolume);
         else
-            bgmMixer.SetFloat("volume", -80);
+            bgmMixer.SetFloat(Constants.PARAMETER_AUDIO_VOLUME, -80);
         SaveSettings();
     }
     //Toggle SFX
@@ -274,7 +274,7 @@ public class Settings : MonoBehaviour
         if (b_sfxEnabled)
             ChangeSFXVolume(f_sfxVolume);
         else
-            sfxMixer.SetFloat("volume", -80);
+            sfxMixer.SetFloat(Constants.PARAMETER_AUDIO_VOLUME, -80);
         SaveSettings();
     }
 
