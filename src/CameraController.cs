@@ -14,7 +14,7 @@ public class CameraController : MonoBehaviour
     Camera myCamera;
     GameObject playerObject;
 
-    [Tooltip("Width/Height of this camera to screen size, needed since PerfectPixelCamera viewport does not accurately reflect scaled size")]
+    [Tooltip("Width/Height of this camera to screen size, needed since PixelPerfectCamera viewport does not accurately reflect scaled size")]
     public Vector2 cameraDimensions = new Vector2(16, 9);
 
     public Vector3 viewport;
@@ -67,8 +67,6 @@ public class CameraController : MonoBehaviour
         // Any nonzero offset means the player has left the current screen.
         if (viewport.x < 0 || viewport.x > 0 || viewport.y < 0 || viewport.y > 0)
         {
-            var bottomLeft = myCamera.ViewportToWorldPoint(new Vector2(0, 0));
-            var topRight = myCamera.ViewportToWorldPoint(new Vector2(1, 1));
             const float x_length = 16;
             const float y_length = 9;
             if (viewport.y < 0)

@@ -263,9 +263,9 @@ public class CharacterController2D : MonoBehaviour
                     if (colliders[i].gameObject != gameObject && !m_Grounded && m_Rigidbody2D.velocity == Vector2.zero)
                     {
                         Debug.Log(colliders[i].ClosestPoint(m_GroundCheck.position).x - m_GroundCheck.position.x);
-                        float z = Mathf.Sign(colliders[i].ClosestPoint(m_GroundCheck.position).x - m_GroundCheck.position.x);
+                        float dir = Mathf.Sign(colliders[i].ClosestPoint(m_GroundCheck.position).x - m_GroundCheck.position.x);
                         // Pushes toward the closest point of that collider, 20 sideways and 50 up.
-                        m_Rigidbody2D.AddForce(new Vector2(z * 20, 50f));
+                        m_Rigidbody2D.AddForce(new Vector2(dir * 20, 50f));
                     }
                 }
             }
@@ -286,7 +286,7 @@ public class CharacterController2D : MonoBehaviour
                 bool stun = false;
                 bool lavaStun = false;
 
-                colliders = Physics2D.OverlapBoxAll(m_FrontCheck.position, new Vector2(k_FrontBox.x, k_FrontBox.y), 0f, m_WhatIsCollidable);
+                colliders = Physics2D.OverlapBoxAll(m_FrontCheck.position, k_FrontBox, 0f, m_WhatIsCollidable);
                 for(int i = 0; i < colliders.Length; i++)
                 {
                     GameObject cObject = colliders[i].gameObject;
@@ -475,7 +475,7 @@ public class CharacterController2D : MonoBehaviour
             //check pick box position for any picks
             bool stuckToPick = false;
 
-            Collider2D[] colliders = Physics2D.OverlapBoxAll(m_PickCheck.position, new Vector2(k_PickBox.x, k_PickBox.y), 0f, m_WhatIsPickable);
+            Collider2D[] colliders = Physics2D.OverlapBoxAll(m_PickCheck.position, k_PickBox, 0f, m_WhatIsPickable);
 
             for (int i = 0; i < colliders.Length; i++)
             {

@@ -25,13 +25,6 @@ namespace UnityEngine
             float height = orthographicSize * 2, width = height * aspect;
             return new Vector3((position.x - centre.x) / width + 0.5f, (position.y - centre.y) / height + 0.5f, position.z - centre.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Vector3 centre = transform.position;
-            float height = orthographicSize * 2, width = height * aspect;
-            return new Vector3(centre.x + (position.x - 0.5f) * width, centre.y + (position.y - 0.5f) * height, centre.z + position.z);
-        }
     }
 
     public static class Screen
