@@ -16,7 +16,7 @@ public class Menu : MonoBehaviour
     protected int i_menuIndex_x = 0;
     protected int i_menuIndex_y = 0;
     protected float f_menuCooldown = 0;
-    protected bool f_cooldownRefreshed = false;
+    protected bool b_cooldownRefreshed = false;
 
     protected virtual void LateUpdate()
     {
